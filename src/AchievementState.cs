@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Values are 0, 1 and 2 in declared order; reordering changes them.
+/// </summary>
+public enum AchievementState
+{
+    Default,
+    Fulfilled,
+    Completed
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// FontManager.GetBestFont picks a font instance for one of these names.
+/// </summary>
+public enum FontName
+{
+    CooperBlack,
+    Georgia,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One parameterless callback with no return value, for components to implement.
+/// </summary>
+public interface IEarlyUIUpdate {
+    void EarlyUIUpdate();
+}

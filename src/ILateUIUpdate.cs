@@ -1,0 +1,6 @@
+/// <summary>
+/// UIProgressBar implements this and also calls it itself in OnEnable.
+/// </summary>
+public interface ILateUIUpdate {
+    void LateUIUpdate();
+}
