@@ -108,7 +108,7 @@ public class FingerForce : MonoBehaviour, IFocusHandler
 		ReleaseFocus();
 	}
 
-	public void OnDestory()
+	public void OnDestroy()
 	{
 		ReleaseFocus();
 	}

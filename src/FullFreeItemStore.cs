@@ -15,6 +15,8 @@ public class FullFreeItemStore : MonoBehaviour
 	protected void Awake()
 	{
 		ItemStore store = gameObject.AddComponent<ItemStore>();
+		store.AvailableItems = AvailableItemsFull;
+		store.googleBillingPublicKey = googleBillingPublicKeyFull;
 		if(string.IsNullOrEmpty(store.googleBillingPublicKey))
 		{
 			Debug.LogError("googleBillingPublicKey is not set correctly! (inapp purchases will fail!)");

@@ -70,6 +70,12 @@ public class NotificationManager : MonoBehaviour
 		PlayerPrefs.Save();
 	}
 
+	protected void Update()
+	{
+		if (fakeSleepEventNow) { fakeSleepEventNow = false; OnApplicationPause(true); }
+		if (fakeAwakeEventNow) { fakeAwakeEventNow = false; OnApplicationPause(false); }
+	}
+
 	protected void OnApplicationPause(bool _pause) 
 	{
 		if(_pause)

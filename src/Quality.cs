@@ -40,6 +40,11 @@ public class Quality : MonoBehaviour
 		}
 	}
 		
+	public void Update()
+	{
+		if (Time.frameCount % checkEachNFrames == 0) AutoQuality();
+	}
+
 	private void AutoQuality()
 	{
 		// Stays at the lowest level when the reported memory is zero or negative.

@@ -12,6 +12,7 @@ public class StorePopup : ScrollableList
 	protected void Start()
 	{
 		itemStore = GameObject.FindObjectOfType(typeof(ItemStore)) as ItemStore;
+		itemStore.enabled = true;
 		IList<StoreItemComponent> products = itemStore.GetAvailableProductsWithoutValidation();
 		for (int i = 0; i < products.Count; ++i)
 		{
