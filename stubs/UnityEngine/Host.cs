@@ -37,7 +37,7 @@ namespace UnityEngine
             public Color color;
             public override string ToString()
             {
-                return kind + " " + rect + (texture != null ? " tex=" + texture : "") + (text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "");
+                return kind + " " + rect.ToString() + (texture != null ? " tex=" + texture : "") + (text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "");
             }
         }
 
@@ -60,6 +60,13 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
+            foreach (FieldInfo f in typeof(FingerGestures).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             objects.Clear(); coroutines.Clear(); toDestroy.Clear(); messages.Clear();
             Drawn.Clear(); OpenedUrls.Clear(); Sounds.Clear(); Log.Clear(); Exceptions.Clear();
             loading = 0;
@@ -520,10 +527,14 @@ namespace UnityEngine
             CallAll("LateUpdate");
 
             drawing = new List<Draw>();
-            GUI.matrix = Matrix4x4.identity;
-            GUI.color = Color.white;
-            GUI.depth = 0;
-            CallAll("OnGUI");
+            foreach (MonoBehaviour b in Running(true))
+                if (!b.destroyed && b.m_enabled && b.m_go.activeInHierarchy)
+                {
+                    GUI.matrix = Matrix4x4.identity;
+                    GUI.color = Color.white;
+                    GUI.depth = 0;
+                    Call(b, "OnGUI");
+                }
             foreach (GameObject go in LiveObjects())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components)
