@@ -352,7 +352,6 @@ public static class Scenes
         GameObject treats = Product("ItemTreats", "treats", "trk_treats", "ITEM_TREATS", "ITEM_TREATS_PRICE_1", true);
         FullFreeItemStore store = Add<FullFreeItemStore>(Obj("ItemStore"));
         store.AvailableItemsFull = new List<GameObject> { full, treats };
-        store.googleBillingPublicKeyFull = "GOOGLE_BILLING_PUBLIC_KEY_PLACEHOLDER";
 
         GameObject element = Add<UIElement>(Obj("StoreElement")).gameObject;
         StoreElement storeElement = Add<StoreElement>(element);

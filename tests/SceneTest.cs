@@ -15,6 +15,7 @@ public abstract class SceneTest : IDisposable
     protected SceneTest()
     {
         Host.Reset();
+        System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Host.SetPersistentDataPath(dataDir);
         Host.SetScreen(1024, 768);
         Scenes.NewsUrl = "file://" + NewsDir + "/news.txt";
@@ -47,9 +48,12 @@ public abstract class SceneTest : IDisposable
         return Host.Log.Any(l => l.Contains(_text));
     }
 
+    // No test may leave an exception that the game code threw in a frame.
     public void Dispose()
     {
+        Exception[] thrown = Host.Exceptions.ToArray();
         Host.Reset();
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
+        Assert.Empty(thrown);
     }
 }
