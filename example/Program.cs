@@ -12,6 +12,7 @@ static class Program
             Console.WriteLine("usage: Player.exe " + string.Join("|", Scenes.Names) + " [WIDTH HEIGHT]");
             return 1;
         }
+        Console.OutputEncoding = new System.Text.UTF8Encoding(false);
         Host.SetScreen(args.Length > 2 ? int.Parse(args[1]) : 1024, args.Length > 2 ? int.Parse(args[2]) : 768);
         string dir = Environment.GetEnvironmentVariable("PLAYER_DATA");
         if (string.IsNullOrEmpty(dir))
