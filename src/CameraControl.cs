@@ -72,9 +72,6 @@ public class CameraControl : MonoBehaviour
 
     public void LateUpdate()
     {
-        if (currentTarget == null)
-            return;
-
         t = Mathf.MoveTowards(t, 1, speed * Time.deltaTime);
         Quaternion rot = Quaternion.Euler(currentTarget.GetRotation());
         if (t < 1)

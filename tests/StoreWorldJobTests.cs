@@ -35,7 +35,7 @@ public class StoreWorldJobTests : SceneTest
         Assert.Equal("EEN", StoreWorldRuleTests.States());
         Run("tap 484 600");
         Assert.Equal("PNN", StoreWorldRuleTests.States());
-        Assert.Equal(7, PlayerPrefs.GetInt("PurchasableListPopup_money"));
+        Assert.Equal(7, PlayerPrefs.GetInt("PurchasableListPopup_money", 0));
     }
 
     [Fact]

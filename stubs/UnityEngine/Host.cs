@@ -285,10 +285,9 @@ namespace UnityEngine
         {
             GameObject root = _original as GameObject ?? ((Component)_original).m_go;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            List<GameObject> created = new List<GameObject>();
             loading++;
             GameObject clone;
-            try { clone = CloneTree(root, null, map, created); }
+            try { clone = CloneTree(root, null, map); }
             finally { loading--; }
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
@@ -299,7 +298,7 @@ namespace UnityEngine
             return map[_original];
         }
 
-        static GameObject CloneTree(GameObject _go, Transform _parent, Dictionary<Object, Object> _map, List<GameObject> _created)
+        static GameObject CloneTree(GameObject _go, Transform _parent, Dictionary<Object, Object> _map)
         {
             GameObject c = new GameObject(_go.name);
             c.layer = _go.layer;
@@ -323,7 +322,7 @@ namespace UnityEngine
                 _map[comp] = n;
             }
             foreach (Transform child in _go.transform.children)
-                CloneTree(child.m_go, c.transform, _map, _created);
+                CloneTree(child.m_go, c.transform, _map);
             return c;
         }
 

@@ -151,7 +151,6 @@ namespace UnityEngine
             }
             return q;
         }
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
@@ -260,7 +259,6 @@ namespace UnityEngine
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float MoveTowards(float c, float t, float d) { return Math.Abs(t - c) <= d ? t : c + Math.Sign(t - c) * d; }
-        public static float SmoothStep(float a, float b, float t) { t = Clamp01(t); t = t * t * (3 - 2 * t); return a + (b - a) * t; }
     }
 
     public static class Random

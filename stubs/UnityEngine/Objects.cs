@@ -42,7 +42,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object _obj) { Host.ScheduleDestroy(_obj); }
-        public static void Destroy(Object _obj, float _delay) { Host.ScheduleDestroy(_obj); }
         public static void DontDestroyOnLoad(Object _obj) { }
         public static Object Instantiate(Object _original) { return Host.Instantiate(_original); }
         public static T Instantiate<T>(T _original) where T : Object { return (T)Host.Instantiate(_original); }
