@@ -42,6 +42,7 @@ public class FingerForce : MonoBehaviour, IFocusHandler
 	public void OnEnable()
 	{
 		FingerGestures.OnFingerDown += OnFingerDown;
+		FingerGestures.OnFingerUp += OnFingerUp;
 		FingerGestures.OnFingerDragMove += OnDragMove;
 		FingerGestures.OnFingerDragEnd += OnDragEnd;
 	}
@@ -49,6 +50,7 @@ public class FingerForce : MonoBehaviour, IFocusHandler
 	public void OnDisable()
 	{
 		FingerGestures.OnFingerDown -= OnFingerDown;
+		FingerGestures.OnFingerUp -= OnFingerUp;
 		FingerGestures.OnFingerDragMove -= OnDragMove;
 		FingerGestures.OnFingerDragEnd -= OnDragEnd;
 	}
@@ -104,7 +106,12 @@ public class FingerForce : MonoBehaviour, IFocusHandler
 
 	public void OnDragEnd(int _fingerIndex, Vector2 _fingerPos)
 	{
-		// Releases on any drag end, whichever finger it was.
+		// Releases on any drag end or finger up, whichever finger it was.
+		ReleaseFocus();
+	}
+
+	public void OnFingerUp(int _fingerIndex, Vector2 _fingerPos, float _timeHeldDown)
+	{
 		ReleaseFocus();
 	}
 

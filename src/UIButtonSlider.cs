@@ -111,8 +111,8 @@ public class UIButtonSlider : MonoBehaviour, IFocusHandler
 
     private void OnFingerMove(int _fingerIndex, Vector2 _fingerPos)
     {
-        // Only the finger that grabbed the slider moves it.
-        if (!allowMultiTouch && _fingerIndex != 0 || lastFingerIndex != _fingerIndex)
+        // Only the finger that grabbed the slider moves it, while the slider holds the focus.
+        if (!hasFocus || !allowMultiTouch && _fingerIndex != 0 || lastFingerIndex != _fingerIndex)
             return;
 
         Rect pos = new Rect(_fingerPos.x, _fingerPos.y, 0, 0);
@@ -141,12 +141,9 @@ public class UIButtonSlider : MonoBehaviour, IFocusHandler
         if (!allowMultiTouch && _fingerIndex != 0)
             return;
 
-        if (hasFocus)
+        if (lastFingerIndex == _fingerIndex)
         {
-            if (lastFingerIndex == _fingerIndex)
-            {
-                lastFingerIndex = -1; // reset only the one which counts for finger clicked on this particular button 
-            }
+            lastFingerIndex = -1; // reset only the one which counts for finger clicked on this particular button 
         }
 
         if(m_state == ButtonState.Pressed)

@@ -157,6 +157,14 @@ public class StoreWorldJobTests : SceneTest
     }
 
     [Fact]
+    public void TapOnBallGivesTheFocusBackSoTheDoorOpens()
+    {
+        Load("world");
+        Run("wait 30", "tap 681 342", "tap 555 515");
+        Assert.True(Get<Door>("Door").GetOpen());
+    }
+
+    [Fact]
     public void J22_LabelShownInOverviewHiddenAtViewpoint()
     {
         Load("world");

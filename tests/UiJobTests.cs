@@ -77,6 +77,14 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
+    public void RefusedSliderIgnoresALaterDragAway()
+    {
+        Load("ui");
+        Run("news", "drag 120 180 120 300 10", "news", "wait 40", "drag 700 100 700 400 5");
+        Assert.Equal(1, Get<UIButtonSlider>("Slider").currentSliderValue);
+    }
+
+    [Fact]
     public void Job05_BlockingRectTakesFocusFromButtonBehind()
     {
         Load("ui");
