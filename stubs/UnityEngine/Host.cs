@@ -73,6 +73,7 @@ namespace UnityEngine
             Time.time = Time.realtimeSinceStartup = 0;
             Time.frameCount = 0;
             Input.touches = pendingTouches = new Touch[0];
+            Input.pressedAt.Clear();
             Random.rng = new System.Random(0);
             PlayerPrefs.prefs = null;
             Resources.cache.Clear();
@@ -494,6 +495,8 @@ namespace UnityEngine
             Time.realtimeSinceStartup += FrameTime;
             Input.touches = pendingTouches;
             pendingTouches = new Touch[0];
+            foreach (Touch t in Input.touches)
+                if (t.phase == TouchPhase.Began) Input.pressedAt[t.fingerId] = t.position;
 
             List<string[]> queued = new List<string[]>(messages);
             messages.Clear();

@@ -296,8 +296,10 @@ namespace UnityEngine
         public static bool Button(Rect _rect, string _text, GUIStyle _style)
         {
             Rect r = Record("Button", _rect, _text, _style.normal.background, color);
+            Vector2 b;
             foreach (Touch t in Input.touches)
-                if (t.phase == TouchPhase.Ended && r.Contains(new Vector2(t.position.x, Screen.height - t.position.y))) return true;
+                if (t.phase == TouchPhase.Ended && r.Contains(new Vector2(t.position.x, Screen.height - t.position.y))
+                    && Input.pressedAt.TryGetValue(t.fingerId, out b) && r.Contains(new Vector2(b.x, Screen.height - b.y))) return true;
             return false;
         }
         public static void Label(Rect _rect, string _text, GUIStyle _style) { Record("Label", _rect, _text, null, _style.normal.textColor); }
