@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Commands
 {
-    const string Usage = "usage: tap X Y | drag X1 Y1 X2 Y2 [N] | pinch X Y D1 D2 [N] | wait N | send OBJECT METHOD [ARG] | news | pause | resume | quit | net on|off | screen | where OBJECT";
+    const string Usage = "usage: tap X Y | drag X1 Y1 X2 Y2 [N] | pinch X Y D1 D2 [N] | wait N | send OBJECT METHOD [ARG] | set OBJECT FIELD VALUE | news | pause | resume | quit | net on|off | screen | where OBJECT";
 
     public static bool Run(string _line)
     {
@@ -49,13 +49,20 @@ public static class Commands
                 return true;
             case "send":
                 if (a.Length < 3) break;
-                GameObject go = GameObject.Find(a[1]);
+                GameObject go = Target(a[1]);
                 if (go == null)
-                    Console.WriteLine("no active object: " + a[1]);
-                else if (a.Length == 3)
+                    return true;
+                if (a.Length == 3)
                     go.SendMessage(a[2]);
                 else
                     go.SendMessage(a[2], Arg(go, a[2], string.Join(" ", a, 3, a.Length - 3)));
+                Host.Frames(2);
+                return true;
+            case "set":
+                if (a.Length < 4) break;
+                GameObject obj = Target(a[1]);
+                if (obj != null)
+                    Set(obj, a[2], string.Join(" ", a, 3, a.Length - 3));
                 Host.Frames(2);
                 return true;
             case "news":
@@ -109,21 +116,61 @@ public static class Commands
         Host.Frame();
     }
 
+    // The inspector's and the native plug-ins' reach: any active object but the one that holds the ItemStore.
+    static GameObject Target(string _name)
+    {
+        GameObject go = GameObject.Find(_name);
+        if (go == null)
+            Console.WriteLine("no active object: " + _name);
+        else if (go.GetComponent<ItemStore>() != null)
+            Console.WriteLine(_name + " holds the ItemStore: billing answers come from the billing plug-in only");
+        else
+            return go;
+        return null;
+    }
+
+    // ARG as the type of the method's parameter.
     static object Arg(GameObject _go, string _method, string _s)
+    {
+        foreach (Component c in _go.GetComponents<Component>())
+            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+                if (m.Name == _method && m.GetParameters().Length == 1)
+                    return Value(m.GetParameters()[0].ParameterType, _s) ?? _s;
+        return _s;
+    }
+
+    static void Set(GameObject _go, string _field, string _s)
+    {
+        foreach (Component c in _go.GetComponents<Component>())
+        {
+            FieldInfo f = c.GetType().GetField(_field, BindingFlags.Public | BindingFlags.Instance);
+            if (f == null)
+                continue;
+            object v = Value(f.FieldType, _s);
+            if (v == null)
+                Console.WriteLine(_s + " is not a " + f.FieldType.Name);
+            else
+                f.SetValue(c, v);
+            return;
+        }
+        Console.WriteLine("no public field " + _field + " on " + _go.name);
+    }
+
+    // int, float, bool, an enum value's name, else the string; null when _s doesn't read as that type.
+    static object Value(Type _type, string _s)
     {
         int i;
         float f;
-        if (int.TryParse(_s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
-        if (float.TryParse(_s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
-        if (_s == "true" || _s == "false") return _s == "true";
-        foreach (Component c in _go.GetComponents<Component>())
-            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-            {
-                ParameterInfo[] ps = m.GetParameters();
-                if (m.Name == _method && ps.Length == 1 && ps[0].ParameterType.IsEnum && Enum.IsDefined(ps[0].ParameterType, _s))
-                    return Enum.Parse(ps[0].ParameterType, _s);
-            }
-        return _s;
+        bool b;
+        if (_type == typeof(int))
+            return int.TryParse(_s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? (object)i : null;
+        if (_type == typeof(float))
+            return float.TryParse(_s, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? (object)f : null;
+        if (_type == typeof(bool))
+            return bool.TryParse(_s, out b) ? (object)b : null;
+        if (_type.IsEnum)
+            return Enum.IsDefined(_type, _s) ? Enum.Parse(_type, _s) : null;
+        return _type == typeof(string) ? _s : null;
     }
 
     static void Where(string _name)

@@ -154,7 +154,7 @@ public static class Scenes
         scale.targetScreenHeight = 768;
         LocaManager loca = Add<LocaManager>(Obj("LocaManager"));
         loca.supportedLocales = new[] { "en", "de" };
-        loca.mappings = new[] { new LocaManager.LocaMapping { requestedLoca = "de_AT", usedLoca = "de" } };
+        loca.mappings = new[] { new LocaManager.LocaMapping { requestedLoca = "lb", usedLoca = "de" } };
         loca.locale = "en";
         cooper = new Font { name = "CooperBlack" };
         georgia = new Font { name = "Georgia" };
@@ -188,7 +188,7 @@ public static class Scenes
         overlay.fadeTime = 0.5f;
     }
 
-    // world: camera, viewpoints, door, ball, dog, roof, lamp, marker, hint, label
+    // world: camera, viewpoints, door with a blocking rect over its top, ball, dog, roof, lamp, marker, hint, label
     static void World()
     {
         BoxCollider area = Box("CameraArea", null, new Vector3(0, 8, 0), new Vector3(40, 20, 40), 0);
@@ -267,6 +267,9 @@ public static class Scenes
 
         GameObject gui = Obj("GUI");
         UITextField label = Text("KennelLabel", gui, 0, 0, 160, 40, "Kennel", "LABEL_KENNEL");
+        UIBlockingRect blocker = Add<UIBlockingRect>(UI("DoorBlocker", gui, 515, 555).gameObject);
+        blocker.width = 80;
+        blocker.height = 40;
         Highlight highlight = Add<Highlight>(Obj("KennelHighlight", kennel));
         highlight.uitext = label;
         highlight.distanceRange = 0.25f;
@@ -284,7 +287,7 @@ public static class Scenes
         return go;
     }
 
-    // ui: buttons, animated panel, slider, blocking rect, blinking, progress bar, logo, texts, plug-in testers
+    // ui: buttons, animated panel, slider, blocking rect, blinking pinned top right, progress bar, logo, texts, plug-in testers
     static void Ui()
     {
         GameObject gui = Obj("GUI");
@@ -313,8 +316,11 @@ public static class Scenes
         sliderScript.maxValue = 4;
         sliderScript.startValue = 1;
 
-        UIBlinking blinking = Add<UIBlinking>(UI("Blinker", gui, 950, 700).gameObject);
-        blinking.blinkingObject = GuiTex("BlinkerDot", blinking.gameObject, 0, 0, "badge").gameObject;
+        UIElement blinker = UI("Blinker", gui, 0, 0);
+        blinker.alignX = UIAlignX.Right;
+        blinker.alignY = UIAlignY.Top;
+        UIBlinking blinking = Add<UIBlinking>(blinker.gameObject);
+        blinking.blinkingObject = GuiTex("BlinkerDot", blinking.gameObject, -74, -68, "badge").gameObject;
         blinking.blinking = true;
         blinking.blinkTime = 0.5f;
 

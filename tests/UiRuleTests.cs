@@ -80,7 +80,8 @@ public class UiRuleTests : SceneTest
         LoadIn("fr-FR", "ui");
         Assert.Equal("en", LocaManager.GetLocale());
         Assert.Equal("Start", LocaManager.GetString("Menu.start"));
-        LocaManager.SetLocale("de_AT");
+        Host.Reset();
+        LoadIn("lb-LU", "ui");
         Assert.Equal("de", LocaManager.GetLocale());
         Assert.Equal("Starten", LocaManager.GetString("Menu.start"));
     }
