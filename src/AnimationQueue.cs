@@ -45,7 +45,9 @@ public class AnimationSet
             }
         }
 
-        // select entry
+        // select entry; a set whose weights are all zero picks evenly
+        if (ids.Count == 0)
+            return anims[Random.Range(0, anims.Length)];
         int idInIds = Random.Range(0, ids.Count);
         int selectedId = ids[idInIds];
 

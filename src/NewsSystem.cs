@@ -430,7 +430,7 @@ public class NewsSystem : MonoBehaviour
 
     public static void ShowNews(bool _show)
     {
-        newsGui.enabled = !newsGui.enabled;
+        newsGui.enabled = _show;
         background.SetActive(newsGui.enabled);
 
         if(newsGui.enabled)

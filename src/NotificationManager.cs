@@ -117,10 +117,10 @@ public class NotificationManager : MonoBehaviour
 			Schedule(title, msg, info.delaySeconds, info.flurryEventType, i);
 				
 			// save to preferences so that we can check whether the user has stayed away with an alert in the background 
-			long ticksNow = DateTime.UtcNow.Ticks;
-			nots += info.flurryEventType + "#" + ticksNow + "#" + i + "\n";
+			long ticksFired = DateTime.UtcNow.AddSeconds(info.delaySeconds).Ticks;
+			nots += info.flurryEventType + "#" + ticksFired + "#" + i + "\n";
 			
-			Debug.Log("saved time: " + ticksNow);
+			Debug.Log("saved time: " + ticksFired);
 		}
 		
 		PlayerPrefs.SetString("NOTIFICATIONS", nots);

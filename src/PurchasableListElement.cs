@@ -118,7 +118,7 @@ public class PurchasableListElement : ScrollableListElement
 	protected void SetData(int _price, Texture2D _icon, string _nameLocaId, string _descriptionLocaId, int _locaNumber)
 	{  
 	    // star number
-        if (starsText.gameObject.activeInHierarchy)
+        if (starsText.gameObject.activeSelf)
         {
             starsText.SetText(_price.ToString());
         }

@@ -20,6 +20,7 @@ public class SaveGameManager
         catch (System.Exception ex)
         {
 			Debug.LogWarning ("count not create savegame filestream: " + tempSaveName + "  exception: " + ex);
+            return;
         }
 		
 		try
@@ -41,6 +42,8 @@ public class SaveGameManager
 		catch (System.Exception ex) 
 		{
 			Debug.LogWarning ("savegame saving error: " + tempSaveName + "  exception: " + ex);
+            file.Close();
+            return;
 		}
 
         try

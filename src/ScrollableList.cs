@@ -33,7 +33,7 @@ public class ScrollableList : MonoBehaviour
     /// <summary>
     /// Entries are laid out by index; the first empty slots shift them so index 0 sits after
     /// emptySlotsAtStart gaps. With elementOffset -160 and 2 empty slots, vertical entry 3 gets y =
-    /// -480 + 320 = -160.
+    /// -480 - 320 = -800.
     /// </summary>
     protected ScrollableListElement AddElement(ScrollableListElement _prefab)
     {
@@ -48,7 +48,7 @@ public class ScrollableList : MonoBehaviour
         Vector2 ofs = Vector2.zero;
         if (verticalScrolling)
         {
-            ofs.y = index * elementOffset - emptySlotsAtStart * elementOffset;
+            ofs.y = index * elementOffset + emptySlotsAtStart * elementOffset;
         }
         else
         {

@@ -243,7 +243,7 @@ public class TargetFollower : MonoBehaviour
 			}
 			
 			// scale the speed by time
-			Vector3 newPos = Vector3.MoveTowards(transform.position, targetPos, target.moveSpeed * Time.timeScale * Time.deltaTime * 30);
+			Vector3 newPos = Vector3.MoveTowards(transform.position, targetPos, target.moveSpeed * Time.deltaTime * 30);
 			SetPos(newPos);
 		}
 	} // follow target

@@ -23,8 +23,8 @@ public class UIBlinking : MonoBehaviour
 	{ 
         if (blinking)
         {
-            // Multiplying by timeScale again makes pausing stop the blink.
-            accMs += Time.deltaTime*Time.timeScale;
+            // deltaTime is already scaled, so pausing stops the blink.
+            accMs += Time.deltaTime;
             if (accMs > blinkTime)
             {
                 accMs = 0f;

@@ -55,9 +55,11 @@ public class UIElement : MonoBehaviour, ILateUIUpdate, IUIUpdate
         if (transform.parent == null)
         {
             parent = null;
-            return;
         }
-        parent = transform.parent.GetComponent<UIElement>();
+        else
+        {
+            parent = transform.parent.GetComponent<UIElement>();
+        }
         // Only a root element, one without a UIElement parent, starts the update pass.
         if (parent == null)
         {

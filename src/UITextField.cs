@@ -102,6 +102,7 @@ public class UITextField : MonoBehaviour
         Rect rect = new Rect(position.x, position.y, dimension.x, dimension.y);
 
         rect = UIScaleManager.ApplyScaleInfo(rect);
+        UpdateGUIStyle();
 
         // Divided because the GUI matrix multiplies by scaleFactor again, so the final rect
         // matches ApplyScaleInfo.
@@ -109,8 +110,6 @@ public class UITextField : MonoBehaviour
         rect.y /= scaleFactor;
         rect.width /= scaleFactor;
         rect.height /= scaleFactor;
-
-        UpdateGUIStyle();
 
         Vector3 scaleVector = new Vector3(scaleFactor, scaleFactor, 1f);
         Matrix4x4 oldMatrix = GUI.matrix;

@@ -81,15 +81,15 @@ public class UITextLine : MonoBehaviour, IUIUpdate
 
     private void UpdateText()
     {
+        if (guitxt == null)
+        {
+            return;
+        }
+
         // Hides the text only when both are empty strings. Null values do not match this check.
         if (labelLocaId == String.Empty && text == String.Empty)
         {
             guitxt.enabled = false;
-            return;
-        }
-
-        if (guitxt == null)
-        {
             return;
         }
 

@@ -49,7 +49,7 @@ public class StoreWorldJobTests : SceneTest
         Run("resume");
         Assert.Empty(Notes.Scheduled);
         Assert.False(PlayerPrefs.HasKey("NOTIFICATIONS"));
-        Assert.Contains("Notification_ReturnSuccess eventType=daily", Flurry.Events);
+        Assert.Contains("Notification_ReturnBeforeNotified", Flurry.Events);
         Get<NotificationManager>("NotificationManager").fakeSleepEventNow = true;
         Host.Frame();
         Assert.Single(Notes.Scheduled);

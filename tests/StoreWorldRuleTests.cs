@@ -103,6 +103,9 @@ public class StoreWorldRuleTests : SceneTest
         Assert.Equal("5", e.starsText.text);
         e.Setup(0, ball, false, 4, false);
         Assert.Equal("N", State(e));
+        e.SetVisible(false);
+        e.Setup(0, Get<PurchasableItem>("ItemCollar"), false, 12, false);
+        Assert.Equal("10", e.starsText.text);
     }
 
     [Fact]
@@ -139,6 +142,8 @@ public class StoreWorldRuleTests : SceneTest
             n[set.GetRandomAni().animName]++;
         Assert.Equal(0, n["a"]);
         Assert.InRange(n["c"] / (float)n["b"], 2.6f, 3.4f);
+        AnimationInstance only = new AnimationInstance { animName = "z" };
+        Assert.Same(only, new AnimationSet("zero", new[] { only }).GetRandomAni());
     }
 
     [Fact]

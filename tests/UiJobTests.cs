@@ -17,6 +17,11 @@ public class UiJobTests : SceneTest
         public string name;
     }
 
+    public class BrokenSave : Save
+    {
+        public int lost { get { throw new IOException("disk full"); } set { } }
+    }
+
     static Host.Draw Label(string _text)
     {
         return Host.Drawn.First(d => d.kind == "Label" && d.text == _text);
@@ -34,7 +39,7 @@ public class UiJobTests : SceneTest
         Run("news", "tap 825 584");
         Assert.Empty(Host.Sounds);
         Assert.True(FocusManager.IsFocusEmpty());
-        Run("news", "tap 825 584");
+        Run("tap 980 720", "tap 825 584");
         Assert.Equal(new[] { "click" }, Host.Sounds);
     }
 
@@ -64,6 +69,11 @@ public class UiJobTests : SceneTest
         Near(new Rect(678.75f, 25.3125f, 562.5f, 70.3125f), Label("My Dog").rect);
         Near(new Rect(1083.75f, 517.5f, 360, 56.25f), Label("panel").rect);
         Near(new Rect(819.375f, 1023.75f, 281.25f, 56.25f), Label("ui test label").rect);
+        GameObject root = new GameObject("Root");
+        root.AddComponent<GUITexture>().texture = Get<GUITexture>("Panel").texture;
+        root.AddComponent<UIElement>().position = new Vector2(100, 50);
+        Run("wait 2");
+        Near(new Rect(380.625f, 70.3125f, 360, 225), root.GetComponent<GUITexture>().pixelInset);
     }
 
     [Fact]
@@ -80,7 +90,7 @@ public class UiJobTests : SceneTest
     public void RefusedSliderIgnoresALaterDragAway()
     {
         Load("ui");
-        Run("news", "drag 120 180 120 300 10", "news", "wait 40", "drag 700 100 700 400 5");
+        Run("news", "drag 120 180 120 300 10", "tap 980 720", "wait 40", "drag 700 100 700 400 5");
         Assert.Equal(1, Get<UIButtonSlider>("Slider").currentSliderValue);
     }
 
@@ -164,6 +174,13 @@ public class UiJobTests : SceneTest
         Save s = (Save)SaveGameManager.LoadSaveGame("game.sv", typeof(Save));
         Assert.Equal(7, s.score);
         Assert.Equal("rex", s.name);
+        // a write that fails, in serializing or in creating the temp file, keeps the last good save
+        SaveGameManager.WriteSaveGame(new BrokenSave { score = 8 }, "game.sv");
+        Assert.Equal(7, ((Save)SaveGameManager.LoadSaveGame("game.sv", typeof(Save))).score);
+        File.Delete(Path.Combine(dataDir, "game.sv_temp"));
+        Directory.CreateDirectory(Path.Combine(dataDir, "game.sv_temp"));
+        SaveGameManager.WriteSaveGame(new Save { score = 9 }, "game.sv");
+        Assert.Equal(7, ((Save)SaveGameManager.LoadSaveGame("game.sv", typeof(Save))).score);
         SaveGameManager.DeleteSaveGame("game.sv");
         Assert.False(SaveGameManager.DoesFileExist("game.sv"));
         Assert.Null(SaveGameManager.LoadSaveGame("game.sv", typeof(Save)));

@@ -153,5 +153,10 @@ public class UiRuleTests : SceneTest
         Run("drag 300 700 300 100 5", "wait 60");
         Assert.Equal(0, Get<UIElement>("StarsContainer").offset.y);
         Assert.True(Obj("StarsContainer").transform.GetChild(0).gameObject.activeSelf);
+        Host.Reset();
+        Scenes.Build("stars");
+        Get<PurchasableListPopup>("PurchasableListPopup").emptySlotsAtStart = 1;
+        Run("wait 2");
+        Assert.Equal(-250, Obj("StarsContainer").transform.GetChild(0).GetComponent<UIElement>().offset.y);
     }
 }
