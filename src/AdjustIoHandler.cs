@@ -49,10 +49,7 @@ public class AdjustIoHandler : MonoBehaviour
 
     protected void Start() 
     {
-        string app = string.Empty;
-        {
-            app = appTokenAndroidFull;
-        }
+        string app = appTokenAndroidFull;
 
         Debug.Log("AdjustIo token is: " + app);
         InitJavaObject();
@@ -147,8 +144,7 @@ public class AdjustIoHandler : MonoBehaviour
 
     private string GetTokenForEvent(AdjustIoEvent _e)
     {
-        string token = string.Empty;
-        token = _e.tokenAndroidFull;
+        string token = _e.tokenAndroidFull;
         
         Debug.Log("AdjustIo event token is: " + token);
         return token;

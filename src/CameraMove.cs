@@ -226,8 +226,7 @@ public class CameraMove : MonoBehaviour, IFocusHandler
             return new Vector2(0,0);
          }
             
-        Vector2 change;
-        change = newVector - oldPos;
+        Vector2 change = newVector - oldPos;
         oldPos = newVector;
             
         return change;
@@ -263,8 +262,6 @@ public class CameraMove : MonoBehaviour, IFocusHandler
 
         // Maps height to 0..1 across minHeight..maxHeight. This needs maxHeight greater than
         // minHeight, or the division fails or flips.
-        float zoom = (trans.position.y - minHeight) / (maxHeight - minHeight);
-
-        return zoom;
+        return (trans.position.y - minHeight) / (maxHeight - minHeight);
     }
 }

@@ -46,7 +46,7 @@ public class ClickRayCast : MonoBehaviour {
         Vector2 delta = fingerPos - downScreenPos;
 	    // The tap tolerance scales with screen width. A width of 1024 allows 16 pixels, and a
 	    // width of 2048 allows 32.
-	    float max_dist = (((float)Screen.width) / 1024.0f) * MAX_MOVE_DIST;
+	    float max_dist = Screen.width / 1024.0f * MAX_MOVE_DIST;
         if(delta.sqrMagnitude > max_dist * max_dist)
         {
             Debug.Log("click skipped beaucse too far from start pos");

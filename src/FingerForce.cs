@@ -68,7 +68,7 @@ public class FingerForce : MonoBehaviour, IFocusHandler
 	{
 		GameObject downObject = ClickRayCast.GetDownObject();
 		// Focus is requested only when the touched object is this one.
-		bool isMe = downObject == gameObject.transform.gameObject;
+		bool isMe = downObject == gameObject;
 
 		if (isMe)
 		{

@@ -85,7 +85,7 @@ public class LocaManager : MonoBehaviour
 		{
 			_id = "Default." + _id;
 		}
-		return (locaMgr[_id]) != null;
+		return locaMgr[_id] != null;
 	}
 	
 	public static string GetLocale()

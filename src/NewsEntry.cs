@@ -10,7 +10,7 @@ public class NewsEntry
 	public string bannerName;
 	public string link;
 	
-	public UnityEngine.Texture2D banner;
+	public Texture2D banner;
 	
 	public bool isNew;
 	

@@ -67,7 +67,7 @@ public class Quality : MonoBehaviour
 			qualityToApply = GetQualityByFreeMB(freeMem);
 		}
 		
-		if (editorQuality != -1 && (Application.isEditor))
+		if (editorQuality != -1 && Application.isEditor)
 		{
 			qualityToApply = editorQuality;
 			Debug.LogWarning("overriding editor quality to: " + qualityToApply);

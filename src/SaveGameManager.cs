@@ -131,7 +131,6 @@ public class SaveGameManager
 			path = Application.persistentDataPath;
 		}
 		
-		string fullName = path + "/" + fileName;
-		return fullName;
+		return path + "/" + fileName;
 	}
 }

@@ -130,7 +130,7 @@ public class UIButton : MonoBehaviour, IFocusHandler
 
         Vector2 targetScreenSize = UIScaleManager.GetTargetScreenSize();
 
-        float diffInRealPixels = maxFingerMovement * UnityEngine.Screen.width / targetScreenSize.x;
+        float diffInRealPixels = maxFingerMovement * Screen.width / targetScreenSize.x;
 
         return diff.sqrMagnitude <= (diffInRealPixels * diffInRealPixels);
     }
@@ -160,8 +160,7 @@ public class UIButton : MonoBehaviour, IFocusHandler
         {
             // Converts to GUI coordinates with y down from the top.
             _pos.y = Screen.height - _pos.y;
-            bool hit = uiTexture.GetRect().Contains(_pos);
-            return hit;
+            return uiTexture.GetRect().Contains(_pos);
         }
 
         return gfx.HitTest(_pos);

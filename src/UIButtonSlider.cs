@@ -133,7 +133,7 @@ public class UIButtonSlider : MonoBehaviour, IFocusHandler
     {
         currentSliderValue = _subdiv;
         // Step 2 of 4 over 300 places the handle at y = 150.
-        handleUIElement.position = new Vector2(0, _subdiv * slideDistance / (float)maxValue);
+        handleUIElement.position = new Vector2(0, _subdiv * slideDistance / maxValue);
     }
 
     private void OnFingerUp(int _fingerIndex, Vector2 _fingerPos, float _timeHeldDown)

@@ -115,7 +115,7 @@ public class UIElement : MonoBehaviour, ILateUIUpdate, IUIUpdate
                 size.y = guiTex.texture.height;
             }
             // The texture's pixel size is used as the size in target units before scaling.
-            rect = new Rect(pos.x, pos.y, (float)size.x, (float)size.y);
+            rect = new Rect(pos.x, pos.y, size.x, size.y);
             rect = UIScaleManager.ApplyScaleInfo(rect);
             guiTex.pixelInset = rect;
         }
@@ -136,24 +136,20 @@ public class UIElement : MonoBehaviour, ILateUIUpdate, IUIUpdate
         switch (alignX)
         {
             case UIAlignX.Left:
-                float pp4 = ((resolution.x / 2 - sw / 2));
-                position.x = pp4;
+                position.x = resolution.x / 2 - sw / 2;
                 break;
             case UIAlignX.Right:
-                float pp5 = (resolution.x / 2 + sw / 2);
-                position.x = pp5;
+                position.x = resolution.x / 2 + sw / 2;
                 break;
         }
 
         switch (alignY)
         {
             case UIAlignY.Top:
-                float pp6 = resolution.y / 2 + sh / 2;
-                position.y = pp6;
+                position.y = resolution.y / 2 + sh / 2;
                 break;
             case UIAlignY.Bottom:
-                float pp7 = resolution.y / 2 - sh / 2;
-                position.y = pp7;
+                position.y = resolution.y / 2 - sh / 2;
                 break;
         }
     }
@@ -181,11 +177,11 @@ public class UIElement : MonoBehaviour, ILateUIUpdate, IUIUpdate
         //add alignment
         if (alignX != UIAlignX.None)
         {
-            outPos.x = (position.x) + offset.x;
+            outPos.x = position.x + offset.x;
         }
         if (alignY != UIAlignY.None)
         {
-            outPos.y = (position.y) + offset.y;
+            outPos.y = position.y + offset.y;
         }
         return outPos;
     }

@@ -129,6 +129,6 @@ public class UITextField : MonoBehaviour
         guiStyle.normal.textColor = fontColor;
 
         // Example: desired size 24, font size 48 and UI scale 1.5 give 0.75.
-        scaleFactor = ((float)desiredFontSize / (float)fontInstance.size) * UIScaleManager.GetScale();
+        scaleFactor = (float)desiredFontSize / fontInstance.size * UIScaleManager.GetScale();
     }
 }

@@ -31,8 +31,6 @@ public class XMLFileReader : MonoBehaviour
             print("warning, asset not found: " + _fileName);
             return null;
         }
-        string result = textAsset.text;
-
-        return result;
+        return textAsset.text;
     }
 }
