@@ -45,12 +45,12 @@ public class LocaManager : MonoBehaviour
 	{
 		locaMgr = ILocaManager.Instance();
 		
-		string iOsLanguageString = SystemLocaleWrapper.GetPreferredLocale();
-		if (iOsLanguageString == null || iOsLanguageString == string.Empty) {
+		string preferredLocale = SystemLocaleWrapper.GetPreferredLocale();
+		if (preferredLocale == null || preferredLocale == string.Empty) {
 			SetLocale(this.locale);
 		}
 		else {
-			SetLocale(iOsLanguageString);
+			SetLocale(preferredLocale);
 		}
 	}
 	

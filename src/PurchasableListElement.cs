@@ -140,19 +140,19 @@ public class PurchasableListElement : ScrollableListElement
         iconNew.gameObject.SetActive(isNew);
 
         // name, with roman item number
-		string itemNameAndCounterId = LocaManager.GetString(_nameLocaId);
+		string itemNameAndCounter = LocaManager.GetString(_nameLocaId);
 		// e.g. locaNumber 3 turns "Sword" into "Sword III".
 		switch (_locaNumber)
 		{
-			case 1: itemNameAndCounterId += " I"; break;
-			case 2: itemNameAndCounterId += " II"; break;
-			case 3: itemNameAndCounterId += " III"; break;
-			case 4: itemNameAndCounterId += " IV"; break;
-			case 5: itemNameAndCounterId += " V"; break;
-			case 6: itemNameAndCounterId += " VI"; break;
-			case 7: itemNameAndCounterId += " VII"; break;
+			case 1: itemNameAndCounter += " I"; break;
+			case 2: itemNameAndCounter += " II"; break;
+			case 3: itemNameAndCounter += " III"; break;
+			case 4: itemNameAndCounter += " IV"; break;
+			case 5: itemNameAndCounter += " V"; break;
+			case 6: itemNameAndCounter += " VI"; break;
+			case 7: itemNameAndCounter += " VII"; break;
 		}
-		nameText.SetText(itemNameAndCounterId);
+		nameText.SetText(itemNameAndCounter);
 	}
 	
 

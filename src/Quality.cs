@@ -21,14 +21,14 @@ public class Quality : MonoBehaviour
 	
 	public void Awake()
 	{
-		SetQualityByResolutiuon();
+		SetQualityByResolution();
 	}
 	
 	/// <summary>
 	/// Picks level 2 above 1024 pixels of width and level 1 otherwise, so qualitySettings needs at
 	/// least three entries.
 	/// </summary>
-	private void SetQualityByResolutiuon()
+	private void SetQualityByResolution()
 	{
 		if (Screen.width > 1024)
 		{

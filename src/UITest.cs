@@ -88,7 +88,7 @@ public class UITest : MonoBehaviour
         // target.x * rectWidth is the full screen width in matrix units. At 1920x1080 with scaling
         // 1 that is 1920 / 1.40625 ≈ 1365.
         float rectWidth = Screen.width / (targetSize.x * uiScale);
-        float rectHeigth = Screen.height / (targetSize.y * uiScale);
+        float rectHeight = Screen.height / (targetSize.y * uiScale);
 
         switch (alignX)
         {
@@ -109,11 +109,11 @@ public class UITest : MonoBehaviour
             case AlignY.Top:
                 break;
             case AlignY.Middle:
-                result.y += targetSize.y / 2 * rectHeigth;
+                result.y += targetSize.y / 2 * rectHeight;
                 result.y -= dimension.height / 2f;
                 break;
             case AlignY.Bottom:
-                result.y += targetSize.y * rectHeigth;
+                result.y += targetSize.y * rectHeight;
                 result.y -= dimension.height;
                 break;
         }

@@ -40,33 +40,33 @@ public class UITexture : MonoBehaviour
 		rect = new Rect(position.x, position.y, size.x, size.y);
 		rect = UIScaleManager.ApplyScaleInfo(rect);
 
-		float scale2 = UIScaleManager.GetScale();
+		float uiScale = UIScaleManager.GetScale();
 
         // Edge alignment replaces the scaled x, so the origin offset does not apply; only offset
         // is scaled.
         if (uiElement.alignX == UIAlignX.Left) {
             rect.x = 0;
-            rect.x += uiElement.offset.x * scale2;
+            rect.x += uiElement.offset.x * uiScale;
         }
         else if (uiElement.alignX == UIAlignX.Right) {
             rect.x = Screen.width;
-            rect.x += uiElement.offset.x * scale2;
+            rect.x += uiElement.offset.x * uiScale;
         }
 		
         if(uiElement.alignY == UIAlignY.Top) {
             rect.y = 0;
-			rect.y -= uiElement.offset.y * scale2;
-			rect.y -= texture.height * scale2;
+			rect.y -= uiElement.offset.y * uiScale;
+			rect.y -= texture.height * uiScale;
         }
         else if (uiElement.alignY == UIAlignY.Bottom) {
             rect.y = Screen.height;
-            rect.y += uiElement.offset.y * scale2;
-			rect.y -= texture.height * scale2;
+            rect.y += uiElement.offset.y * uiScale;
+			rect.y -= texture.height * uiScale;
         }
 		else {
 			// Flips the bottom-up y to GUI's top-down y. Example: screen 768, y 100, height 64 at
 			// scale 1 gives 604.
-			rect.y = Screen.height - rect.y - texture.height * scale2;
+			rect.y = Screen.height - rect.y - texture.height * uiScale;
 		}
 
         if (uiElement.floorPixelInset)

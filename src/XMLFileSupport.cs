@@ -57,12 +57,12 @@ public class XMLNode : Hashtable
 					// A non-list value before the last segment ends the search early: the path
 					// walked is logged and that value is returned.
 					if(i != pathElements.Length - 1) {
-                        string seeingIsThatIsWhatNeedsToBeSeen = string.Empty;
+                        string walkedPath = string.Empty;
 						for(int j = 0; j <= i; j++) {
-                            seeingIsThatIsWhatNeedsToBeSeen += ">" + pathElements[j];
+                            walkedPath += ">" + pathElements[j];
 						}
 						
-						Debug.Log("xml path search truncated. Wanted: " + path + " got: " + seeingIsThatIsWhatNeedsToBeSeen);
+						Debug.Log("xml path search truncated. Wanted: " + path + " got: " + walkedPath);
 					}
 					return obj;
 				}
